@@ -1,0 +1,43 @@
+using System;
+using System.Runtime.InteropServices;
+
+using ALRARIX.MANAGED;
+
+namespace ALRARIX.MANAGED.LAYOUTENGINE.STORY
+{
+    public partial class IStoryRun : IObject, IDisposable
+    {
+        /// <summary>
+        /// Null until a native pointer is assigned; GetBase returns it unchanged, null included.
+        /// </summary>
+        public unsafe ALRARIX.LAYOUTENGINE.STORY.IStoryRun* mWrappedObject;
+
+        public unsafe IStoryRun()
+        {
+            this.mWrappedObject = null;
+        }
+
+        public override unsafe void* GetBase()
+        {
+            return (void*)mWrappedObject;
+        }
+
+        /// <summary>
+        /// The native object is deleted only when disposing is true.
+        /// </summary>
+        protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
+        {
+            if (disposing)
+            {
+                DeleteWrappedObject();
+            }
+        }
+
+        public override sealed void Dispose()
+        {
+            Dispose(true /* disposing */);
+            // Called after the native delete so no finalizer runs on this wrapper.
+            GC.SuppressFinalize(this);
+        }
+    };
+}

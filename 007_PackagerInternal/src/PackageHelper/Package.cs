@@ -2,7 +2,7 @@ using System;
 using System.Text;
 using System.IO;
 using System.Windows.Forms;
-using PackageHelper.PackagerInternal;
+using PackagerInternal;
 using System.Xml.Serialization;
 using PackageHelperError = PackageHelperDefinitions.PackageHelperErrorCodes;
 

@@ -420,7 +420,7 @@ namespace PackagerInternal
                     // Keeps the path from "Flow\" onward. For example, C:\src\Flow\a\b.xml becomes
                     // Flow\a\b.xml. If there were no match, Substring would throw and the file
                     // would be skipped.
-                    i = file.IndexOf(@"Flow\");
+                    i = file.Replace('/', '\\').IndexOf(@"Flow\");
 
                     try {
                         string innerPath = file.Substring(i);
@@ -505,7 +505,7 @@ namespace PackagerInternal
                     string[] contentFiles = Directory.GetFiles(assetTempDir + @"KNFB", "*", SearchOption.AllDirectories);
                     foreach (string file in contentFiles) {
                         if (Path.GetFileName(file).ToLower() == "thumbs.db") continue;
-                        j = file.IndexOf(@"KNFB\");
+                        j = file.Replace('/', '\\').IndexOf(@"KNFB\");
                         try {
                             string innerPath = file.Substring(j);
                             // Each file's extension is registered before the file is added, so
@@ -524,6 +524,9 @@ namespace PackagerInternal
                 xpsUtility.RegisterFileType("jpg");
                 xpsUtility.RegisterFileType("jpeg");
                 xpsUtility.RegisterFileType("png");
+
+                // Writes the queued parts and the converted images into the package.
+                xpsUtility.CompressXps();
 
                 //if we are not writing over the source outputted by the packager
                 //copy the source output to the destination directory and work with that

@@ -90,13 +90,13 @@ namespace PackagerInternal
 			}
 			catch(Exception)
 			{
-				return (uint)(PackageErrors.kCannotSetupTempDir);
+				return (uint)(PackageErrors.QXP_ERR_INITIALIZATION_FAILED);
 			}
 			
 			// This deletes and recreates the base temp folder. Anything left under it, including
 			// other package folders, is removed.
 			uint err = SetupEpubTempDir();
-			if (err != (uint)(PackageErrors.kNoError))
+			if (err != (uint)(PackageErrors.QXP_OK))
 			{
 				return err;
 			}
@@ -105,7 +105,7 @@ namespace PackagerInternal
 			// is absent.
 			if (!File.Exists(appDir + "MediaTypes.xml"))
 			{
-				return (uint)(PackageErrors.kCannotInitializeMimeList);
+				return (uint)(PackageErrors.QXP_ERR_MEDIATYPES_XML_MISSING);
 			}
 			
 			// Load and process the xml files.
@@ -116,7 +116,7 @@ namespace PackagerInternal
 			}
 			else
 			{
-				return (uint)(PackageErrors.kCannotReadAssetList);
+				return (uint)(PackageErrors.QXP_ERR_ASSETLIST_MISSING);
 			}
 
 			XmlSerializer deserializer = new XmlSerializer(typeof(AssetList));
@@ -143,7 +143,7 @@ namespace PackagerInternal
 
 			PopulateMimeTable();
 			
-			return((uint)(PackageErrors.kNoError));
+			return((uint)(PackageErrors.QXP_OK));
 		}
 		
 		public void DeleteComponenets()
@@ -207,10 +207,10 @@ namespace PackagerInternal
 			}
 			catch(Exception)
 			{
-				return((uint)(PackageErrors.kCannotCreateEpubTempDir));
+				return((uint)(PackageErrors.QXP_ERR_TEMP_FOLDER_CREATION_FAILED));
 			}
 
-			return((uint)(PackageErrors.kNoError));
+			return((uint)(PackageErrors.QXP_OK));
 
 		}
 		
@@ -1131,7 +1131,7 @@ namespace PackagerInternal
 				newPath.Append("\\" + fileName);
 				if (ext.Length > 0)
 				{
-					newPath.Append("." + ext);
+					newPath.Append(ext);
 				}
 				
 				if (File.Exists(assetPath))
@@ -1260,6 +1260,12 @@ namespace PackagerInternal
 			
 			// Copy the assets from plugin to new directory
 			FileUtility.CopyDirectory(sourceDir + "OEBPS\\images", epubTempDir + "output\\OEBPS\\images", false);
+
+			// Copy the interactive assets into the book, so the Flow files can point at them.
+			if (ePubsetting.mExportAsFixedLayout == 0)
+			{
+				CollectInteractiveAssetsToPath(epubTempDir + "output\\OEBPS\\images");
+			}
 			
 			// Parse the HTML file and look for video tag and update source.
 			// Copy any html file from plugin to new directory. ( Add new xhtml file)

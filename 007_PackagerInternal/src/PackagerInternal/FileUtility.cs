@@ -107,7 +107,7 @@ namespace PackagerInternal
         {
             Uri pathUri = new Uri(filePath);
             // Folders must end in a slash
-            if (!folder.EndsWith(Path.DirectorySeparatorChar.ToString()))
+            if (!folder.EndsWith(Path.DirectorySeparatorChar.ToString()) && !folder.EndsWith("\\"))
             {
                 folder += Path.DirectorySeparatorChar;
             }

@@ -8,6 +8,15 @@ namespace PackagerInternal
     public class ImageUtility
     {
         /// <summary>
+        /// GDI+ opens and saves files by the path as given, so the backslashes that the packagers
+        /// join folders with are turned into this system's separator first.
+        /// </summary>
+        private static string NativePath(string path)
+        {
+            return path.Replace('\\', System.IO.Path.DirectorySeparatorChar);
+        }
+
+        /// <summary>
         /// Returns true only for BMP, GIF, PNG or JPEG. GDI+ signals an unreadable file with
         /// OutOfMemoryException. A missing file throws FileNotFoundException, which is not caught.
         /// </summary>
@@ -15,7 +24,7 @@ namespace PackagerInternal
         {
             try
             {
-                Image image = Image.FromFile(filePath);
+                Image image = Image.FromFile(NativePath(filePath));
 
                 if (image.RawFormat.Equals(ImageFormat.Bmp) ||
                     image.RawFormat.Equals(ImageFormat.Gif) ||
@@ -39,7 +48,7 @@ namespace PackagerInternal
         {
             try
             {
-                Image image = Image.FromFile(imageFilePath);
+                Image image = Image.FromFile(NativePath(imageFilePath));
                 if (image.RawFormat.Equals(ImageFormat.Tiff))
                 {
                     image.Dispose();
@@ -61,7 +70,7 @@ namespace PackagerInternal
         {
             try
             {
-                Image image = Image.FromFile(imageFilePath);
+                Image image = Image.FromFile(NativePath(imageFilePath));
                 int[] propertyIDs = image.PropertyIdList;
 
                 foreach (int propID in propertyIDs)
@@ -88,7 +97,7 @@ namespace PackagerInternal
             try
             {
                 // The second argument applies any embedded colour profile while decoding.
-                Image image = Image.FromFile(tiffFilePath, true);
+                Image image = Image.FromFile(NativePath(tiffFilePath), true);
 
                 ImageCodecInfo codec = GetEncoderInfo("image/jpeg");
                 System.Drawing.Imaging.Encoder encoder = System.Drawing.Imaging.Encoder.Quality;
@@ -96,7 +105,7 @@ namespace PackagerInternal
                 EncoderParameters encoderParameters = new EncoderParameters(1);
                 parameter = new EncoderParameter(encoder, compressionLevel);
                 encoderParameters.Param[0] = parameter;
-                image.Save(newJpegFilePath, codec, encoderParameters);
+                image.Save(NativePath(newJpegFilePath), codec, encoderParameters);
 
                 image.Dispose();
                 return true;
@@ -111,8 +120,8 @@ namespace PackagerInternal
         {
             try
             {
-                Image image = Image.FromFile(tiffFilePath, true);
-                image.Save(newPngFilePath, ImageFormat.Png);
+                Image image = Image.FromFile(NativePath(tiffFilePath), true);
+                image.Save(NativePath(newPngFilePath), ImageFormat.Png);
 
                 image.Dispose();
                 return true;
@@ -144,7 +153,7 @@ namespace PackagerInternal
         {
             try
             {
-                Image i = Image.FromFile(imageFilePath);
+                Image i = Image.FromFile(NativePath(imageFilePath));
 
                 Console.WriteLine("Height: " + i.Height + ", width: " + i.Width);
 
@@ -181,7 +190,7 @@ namespace PackagerInternal
             EncoderParameters encoderParams = new EncoderParameters(1);
             encoderParams.Param[0] = qualityParam;
 
-            img.Save(path, jpegCodec, encoderParams);
+            img.Save(NativePath(path), jpegCodec, encoderParams);
         }
 
         public static ImageCodecInfo getEncoderInfo(string mimeType)

@@ -114,6 +114,7 @@ namespace Alrarix.Qcef
 		private void BrowserWindow_FormClosed(object sender, FormClosedEventArgs e)
 		{
 			ApiHandlers.GetInstance().PopDialog();
+			QcefApiWrapper.CloseBrowser(this.Handle);
 			if (mTimer != null)
 				mTimer.Stop();
 		}

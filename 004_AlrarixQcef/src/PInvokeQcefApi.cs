@@ -49,6 +49,10 @@ namespace Alrarix.Qcef
 
 		private void OnTimerEvent(Object source, EventArgs e)
 		{
+			// A request may open a modal window whose page needs the pending tasks too. Mono does
+			// not fire a timer again while its Tick runs, so a fresh timer takes over each tick.
+			mTimer.Stop();
+			StartTimer();
 			QcefApiWrapper.CefExecutePendingTasks();
 		}
 

@@ -7,5 +7,21 @@ namespace ALRARIX.MANAGED
     {
         public unsafe abstract void* GetBase();
         public unsafe abstract void SetBase(void* baseP);
+
+        /// <summary>
+        /// Wrappers that own a native object release it here.
+        /// </summary>
+        public virtual void Dispose()
+        {
+        }
+
+        /// <summary>
+        /// Gives the native object back to the engine; the wrapper then holds nothing.
+        /// </summary>
+        protected unsafe void DeleteWrappedObject()
+        {
+            NativeMethods.Release(GetBase());
+            SetBase(null);
+        }
     }
 }

@@ -1,8 +1,10 @@
 internal partial class Module1 {
-    [System.Runtime.InteropServices.DllImportAttribute("", EntryPoint="", SetLastError=true, CallingConvention=System.Runtime.InteropServices.CallingConvention.Cdecl)]
-    [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)]
-    [System.Security.SuppressUnmanagedCodeSecurityAttribute()]
-    internal static extern unsafe ushort* CoreStringData(ALRARIX.STRING.CoreString* This);
+    /// <summary>
+    /// The engine's string data, zero-terminated UTF-16.
+    /// </summary>
+    internal static unsafe ushort* CoreStringData(ALRARIX.STRING.CoreString* This) {
+        return NativeMethods.CoreStringData(This);
+    }
 
     /// <summary>
     /// U1 marshals the bool as one byte to match the native bool.

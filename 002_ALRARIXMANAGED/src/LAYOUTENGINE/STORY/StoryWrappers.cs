@@ -1,0 +1,10 @@
+namespace ALRARIX.MANAGED.LAYOUTENGINE.STORY
+{
+    public partial class IStoryRun
+    {
+        public override unsafe void SetBase(void* baseP)
+        {
+            mWrappedObject = (ALRARIX.LAYOUTENGINE.STORY.IStoryRun*)baseP;
+        }
+    };
+}

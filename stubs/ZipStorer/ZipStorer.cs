@@ -7,9 +7,9 @@ using System.Text;
 
 namespace System.IO.Compression
 {
-    public class ZipStorer : IDisposable
+    public class ZipStorer
     {
-        public enum Compression : ushort { Store = 0, Deflate = 8 }
+        public enum Compression : ushort { Store = 0 }
 
         public class ZipFileEntry
         {
@@ -52,22 +52,13 @@ namespace System.IO.Compression
             filenameInZip = filenameInZip.Replace('\\', '/');
             if (created == null)
             {
-                CompressionLevel level = method == Compression.Store ? CompressionLevel.NoCompression : CompressionLevel.Optimal;
-                using (Stream target = archive.CreateEntry(filenameInZip, level).Open())
+                using (Stream target = archive.CreateEntry(filenameInZip, CompressionLevel.NoCompression).Open())
                 using (FileStream source = File.OpenRead(pathname))
                     source.CopyTo(target);
                 return;
             }
 
             byte[] data = File.ReadAllBytes(pathname);
-            byte[] stored = data;
-            if (method == Compression.Deflate)
-            {
-                MemoryStream deflated = new MemoryStream();
-                using (DeflateStream deflate = new DeflateStream(deflated, CompressionMode.Compress, true))
-                    deflate.Write(data, 0, data.Length);
-                stored = deflated.ToArray();
-            }
             byte[] name = (EncodeUTF8 ? Encoding.UTF8 : Encoding.GetEncoding(437)).GetBytes(filenameInZip);
             uint offset = (uint)created.Position;
             uint crc = Crc32(data);
@@ -78,15 +69,15 @@ namespace System.IO.Compression
 
             BinaryWriter local = new BinaryWriter(created);
             local.Write(0x04034b50u);
-            WriteCommonHeader(local, flags, (ushort)method, time, date, crc, stored.Length, data.Length, name.Length);
+            WriteCommonHeader(local, flags, (ushort)method, time, date, crc, data.Length, name.Length);
             local.Write((ushort)0);
             local.Write(name);
-            local.Write(stored);
+            local.Write(data);
 
             BinaryWriter central = new BinaryWriter(centralDir);
             central.Write(0x02014b50u);
             central.Write((ushort)20);
-            WriteCommonHeader(central, flags, (ushort)method, time, date, crc, stored.Length, data.Length, name.Length);
+            WriteCommonHeader(central, flags, (ushort)method, time, date, crc, data.Length, name.Length);
             central.Write((ushort)0); // extra field
             central.Write((ushort)0); // comment
             central.Write((ushort)0); // disk
@@ -97,7 +88,8 @@ namespace System.IO.Compression
             createdCount++;
         }
 
-        private static void WriteCommonHeader(BinaryWriter w, ushort flags, ushort method, ushort time, ushort date, uint crc, int compressedSize, int size, int nameLength)
+        // Stored entries: the compressed size is the size.
+        private static void WriteCommonHeader(BinaryWriter w, ushort flags, ushort method, ushort time, ushort date, uint crc, int size, int nameLength)
         {
             w.Write((ushort)20);
             w.Write(flags);
@@ -105,7 +97,7 @@ namespace System.IO.Compression
             w.Write(time);
             w.Write(date);
             w.Write(crc);
-            w.Write((uint)compressedSize);
+            w.Write((uint)size);
             w.Write((uint)size);
             w.Write((ushort)nameLength);
         }
@@ -164,11 +156,6 @@ namespace System.IO.Compression
             end.Flush();
             created.Dispose();
             created = null;
-        }
-
-        public void Dispose()
-        {
-            Close();
         }
     }
 }

@@ -97,6 +97,7 @@ namespace Alrarix.Tests
             Assert.False(factory.OpenProjectFromLocation(picture, 6, ref project));
 
             Assert.False(factory.OpenProjectFromLocation(Location("bad.qxp", "Library ", "XD"), 6, ref project));
+            Assert.False(factory.OpenProjectFromLocation(Location("wide.qxp", "Library ", "XD\u00D6C Items"), 6, ref project));
             Assert.Null(project);
 
             // Nothing opens once the engine is stopped.

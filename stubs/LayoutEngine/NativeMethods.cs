@@ -7,6 +7,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Runtime.InteropServices;
 using System.Text;
 using ALRARIX;
@@ -141,11 +142,6 @@ internal static unsafe class NativeMethods
         return New<ALRARIX.COREREGISTRY.ICoreRegistry>();
     }
 
-    internal static void CoreRegistryAddLibrary(ALRARIX.COREREGISTRY.ICoreRegistry* registry)
-    {
-        registry->mLibraries++;
-    }
-
     #endregion
 
     #region Application
@@ -257,7 +253,8 @@ internal static unsafe class NativeMethods
         {
             if (lines[i].Trim().Length == 0)
                 continue;
-            if (lines[i].Length < 4 || Encoding.ASCII.GetByteCount(lines[i].Substring(0, 4)) != 4 || lines[i].Substring(0, 4).Contains("?")
+            // The media type packs into four bytes, so its characters must be ASCII.
+            if (lines[i].Length < 4 || lines[i].Substring(0, 4).Any(c => c > 0x7F)
                 || (lines[i].Length > 4 && lines[i][4] != ' '))
                 return null;
             layoutLines.Add(lines[i]);

@@ -60,11 +60,7 @@ namespace ALRARIX.FILE_SYS
 
 namespace ALRARIX.COREREGISTRY
 {
-    /// <summary>Counts the libraries that have been initialised against it.</summary>
-    public struct ICoreRegistry
-    {
-        public int mLibraries;
-    }
+    public struct ICoreRegistry { }
 }
 
 namespace ALRARIX.LAYOUTENGINE

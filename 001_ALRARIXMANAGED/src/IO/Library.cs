@@ -11,9 +11,8 @@ namespace ALRARIX.MANAGED.IO
         /// </summary>
         private static List<ICoreRegistry> mRegistries = new List<ICoreRegistry>();
 
-        static unsafe public void Init(ICoreRegistry registry)
+        static public void Init(ICoreRegistry registry)
         {
-            NativeMethods.CoreRegistryAddLibrary(registry.mWrappedObject);
             lock (mRegistries)
             {
                 mRegistries.Add(registry);

@@ -49,11 +49,9 @@ namespace Alrarix.Qcef
 
 		private void OnTimerEvent(Object source, EventArgs e)
 		{
-			// A request may open a modal window whose page needs the pending tasks too. Mono does
-			// not fire a timer again while its Tick runs, so a fresh timer takes over each tick.
-			mTimer.Stop();
-			StartTimer();
-			QcefApiWrapper.CefExecutePendingTasks();
+			// The tasks run from the message loop rather than inside Tick: a request may open a modal
+			// window whose page needs the timer too, and Mono does not fire a timer while its Tick runs.
+			System.Threading.SynchronizationContext.Current.Post(state => QcefApiWrapper.CefExecutePendingTasks(), null);
 		}
 
 

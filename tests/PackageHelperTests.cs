@@ -155,6 +155,23 @@ namespace Alrarix.Tests
                 Assert.Equal(2, System.Text.RegularExpressions.Regex.Matches(Read(zip, viewer), "<img src=").Count);
                 Assert.Equal(2, names.Count(n => n.StartsWith(viewer.Replace(".html", "/"))));
             }
+
+            // A second, different book packaged after it holds only its own resources and pages.
+            Png("second/beta.png");
+            using (ZipArchive zip = new ZipArchive(File.Create(Path.Combine(root, "second", "second.xps")), ZipArchiveMode.Create))
+            {
+                using (StreamWriter writer = new StreamWriter(zip.CreateEntry("[Content_Types].xml/[0].last.piece").Open()))
+                    writer.Write("<Types xmlns=\"http://schemas.openxmlformats.org/package/2006/content-types\"><Default Extension=\"png\" ContentType=\"image/png\"/></Types>");
+                using (StreamWriter writer = new StreamWriter(zip.CreateEntry("Documents/1/Pages/cover.fpage").Open()))
+                    writer.Write("<FixedPage><ImageBrush ImageSource=\"/Resources/beta.png\"/></FixedPage>");
+                zip.CreateEntryFromFile(Path.Combine(root, "second", "beta.png"), "Resources/beta.png");
+            }
+            Write("second/AssetList.xml", "<AssetList/>");
+            string second = Path.Combine(root, "out", "second.xps");
+            Assert.Equal(PackageErrors.QXP_OK, Package.CreateBlioPackage(Path.Combine(root, "second"), second, new settings(1, 90, 0)));
+            using (ZipArchive zip = new ZipArchive(File.OpenRead(second)))
+                Assert.Equal(new[] { "Documents/1/Pages/cover.fpage", "Resources/beta.png", "[Content_Types].xml/[0].last.piece" },
+                    zip.Entries.Select(e => e.FullName).OrderBy(n => n, StringComparer.Ordinal).ToArray());
         }
 
         [Fact]

@@ -147,6 +147,8 @@ namespace PackagerInternal
                 zipEntries = new Dictionary<uint, string>();
 
                 string extractDir = tempDir + "BlioTemp\\xpsTemp\\";
+                if (Directory.Exists(extractDir))
+                    FileUtility.DeleteDirectory(extractDir);
 
                 foreach (ZipStorer.ZipFileEntry entry in dir)
                 {

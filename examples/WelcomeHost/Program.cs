@@ -16,6 +16,13 @@ namespace WelcomeHost
         [STAThread]
         static void Main()
         {
+            // UIController sets Application.ResourceAssembly, which WPF accepts only where there is
+            // no managed entry assembly, as under the native host: a second AppDomain has none.
+            AppDomain.CreateDomain("Welcome screen host").DoCallBack(Run);
+        }
+
+        static void Run()
+        {
             Application application = new Application();
             Window host = new Window { Title = "Welcome screen host", Width = 480, Height = 320 };
             host.Show();

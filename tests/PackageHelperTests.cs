@@ -43,6 +43,12 @@ namespace Alrarix.Tests
             return path;
         }
 
+        private static void AddText(ZipArchive zip, string name, string text)
+        {
+            using (StreamWriter writer = new StreamWriter(zip.CreateEntry(name).Open()))
+                writer.Write(text);
+        }
+
         private static string Read(ZipArchive zip, string name)
         {
             using (StreamReader reader = new StreamReader(zip.GetEntry(name).Open()))
@@ -100,15 +106,10 @@ namespace Alrarix.Tests
                 bitmap.Save(tiff, ImageFormat.Tiff);
             using (ZipArchive zip = new ZipArchive(File.Create(Path.Combine(book, "book.xps")), ZipArchiveMode.Create))
             {
-                Action<string, string> add = (name, text) =>
-                {
-                    using (StreamWriter writer = new StreamWriter(zip.CreateEntry(name).Open()))
-                        writer.Write(text);
-                };
-                add("[Content_Types].xml/[0].piece", "<Types xmlns=\"http://schemas.openxmlformats.org/package/2006/content-types\"><Default Extension=\"fpage\" ContentType=\"application/vnd.ms-package.xps-fixedpage+xml\"/>");
-                add("[Content_Types].xml/[1].last.piece", "<Default Extension=\"tif\" ContentType=\"image/tiff\"/></Types>");
-                add("FixedDocumentSequence.fdseq", "<FixedDocumentSequence xmlns=\"http://schemas.microsoft.com/xps/2005/06\"><DocumentReference Source=\"/Documents/1/FixedDocument.fdoc\"/></FixedDocumentSequence>");
-                add("Documents/1/Pages/1.fpage", "<FixedPage><ImageBrush ImageSource=\"/Resources/pic.tif\"/></FixedPage>");
+                AddText(zip, "[Content_Types].xml/[0].piece", "<Types xmlns=\"http://schemas.openxmlformats.org/package/2006/content-types\"><Default Extension=\"fpage\" ContentType=\"application/vnd.ms-package.xps-fixedpage+xml\"/>");
+                AddText(zip, "[Content_Types].xml/[1].last.piece", "<Default Extension=\"tif\" ContentType=\"image/tiff\"/></Types>");
+                AddText(zip, "FixedDocumentSequence.fdseq", "<FixedDocumentSequence xmlns=\"http://schemas.microsoft.com/xps/2005/06\"><DocumentReference Source=\"/Documents/1/FixedDocument.fdoc\"/></FixedDocumentSequence>");
+                AddText(zip, "Documents/1/Pages/1.fpage", "<FixedPage><ImageBrush ImageSource=\"/Resources/pic.tif\"/></FixedPage>");
                 zip.CreateEntryFromFile(tiff, "Resources/pic.tif");
             }
             string video = Write("media/clip.mp4", "video bytes");
@@ -160,10 +161,8 @@ namespace Alrarix.Tests
             Png("second/beta.png");
             using (ZipArchive zip = new ZipArchive(File.Create(Path.Combine(root, "second", "second.xps")), ZipArchiveMode.Create))
             {
-                using (StreamWriter writer = new StreamWriter(zip.CreateEntry("[Content_Types].xml/[0].last.piece").Open()))
-                    writer.Write("<Types xmlns=\"http://schemas.openxmlformats.org/package/2006/content-types\"><Default Extension=\"png\" ContentType=\"image/png\"/></Types>");
-                using (StreamWriter writer = new StreamWriter(zip.CreateEntry("Documents/1/Pages/cover.fpage").Open()))
-                    writer.Write("<FixedPage><ImageBrush ImageSource=\"/Resources/beta.png\"/></FixedPage>");
+                AddText(zip, "[Content_Types].xml/[0].last.piece", "<Types xmlns=\"http://schemas.openxmlformats.org/package/2006/content-types\"><Default Extension=\"png\" ContentType=\"image/png\"/></Types>");
+                AddText(zip, "Documents/1/Pages/cover.fpage", "<FixedPage><ImageBrush ImageSource=\"/Resources/beta.png\"/></FixedPage>");
                 zip.CreateEntryFromFile(Path.Combine(root, "second", "beta.png"), "Resources/beta.png");
             }
             Write("second/AssetList.xml", "<AssetList/>");

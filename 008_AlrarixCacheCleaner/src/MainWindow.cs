@@ -128,9 +128,8 @@ namespace AlrarixCacheCleaner
             foreach (string dirPath in xpressCache)
             {
                 var path = System.IO.Path.Combine(tempDir, dirPath);
-                // This call has no try around it. An exception that escapes ends CleanupCache, but
-                // BackgroundWorker still raises RunWorkerCompleted, so the window still reaches
-                // the Done state.
+                // This call has no try around it: DeleteDirectory catches its own failures, so one
+                // folder that can't be deleted doesn't stop the ones after it.
                 DeleteDirectory(path);
             }
         }
@@ -151,9 +150,8 @@ namespace AlrarixCacheCleaner
                 // attempting to delete the folder and when exceptions are thrown, try to
                 // handle EVERY sub-item within the folder to identify an access violation.
                 delStatus = false;
-                // Only an IOException gets the retry in DeleteDirectoryEx.
-                // UnauthorizedAccessException does not derive from IOException, so it falls to the
-                // general catch and returns false without a retry.
+                // An IOException or an UnauthorizedAccessException (a read-only or locked file) gets
+                // the retry in DeleteDirectoryEx; any other exception returns false without a retry.
                 try
                 {
                     // Plan of action: If there are any zero-byte files inside the folder
@@ -166,10 +164,10 @@ namespace AlrarixCacheCleaner
                     Directory.Delete(dirPath, true);
                     delStatus = true;
                 }
-                // Handle IO exceptions.
-                catch (IOException)
+                // Handle IO and access exceptions.
+                catch (Exception err) when (err is IOException || err is UnauthorizedAccessException)
                 {
-                    // Catch the IOException thrown above and work around the access problem
+                    // Catch the exception thrown above and work around the access problem
                     // in a more elaborate way by calling DeleteDirectoryEx method below.
                     delStatus = DeleteDirectoryEx(dirPath);
                 }
@@ -190,13 +188,14 @@ namespace AlrarixCacheCleaner
         {
             bool delStatus = false;
 
-            // Retrieve a list of all the files contained within the folder including
-            // files in its sub-directories.
-            string[] files = Directory.GetFiles(dirPath, "*", SearchOption.AllDirectories);
-            // One try wraps the whole loop, so the first file whose attributes can't be read or
-            // set stops the clearing for every file after it; the delete below is still attempted.
+            // One try wraps the listing and the whole loop, so a folder that can't be listed, or the
+            // first file whose attributes can't be read or set, stops the clearing for every file
+            // after it; the delete below is still attempted.
             try
             {
+                // Retrieve a list of all the files contained within the folder including
+                // files in its sub-directories.
+                string[] files = Directory.GetFiles(dirPath, "*", SearchOption.AllDirectories);
                 // Iterate through the item collection so we can work around this problem, minimally invasively.
                 foreach (string file in files)
                 {

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Xml.Linq;
 using GarriTor.XTensions.WelcomeScreen.Controllers;
@@ -70,6 +71,25 @@ namespace Alrarix.Tests
             Assert.Equal(Welcome.Category.RSSFeed, broken.Category);
             Assert.Throws<FormatException>(() => broken.Items.ToArray());
             Assert.Throws<ArgumentException>(() => new RSSChannel(XElement.Parse("<channel><index>SectionC</index></channel>")));
+        }
+
+        [Fact]
+        public void AnExceptionIsLoggedIntoANewLogFolder()
+        {
+            // Mono takes the application-data folder from XDG_CONFIG_HOME.
+            string config = Path.Combine(Path.GetTempPath(), "welcomelog_" + Guid.NewGuid().ToString("N"));
+            string saved = Environment.GetEnvironmentVariable("XDG_CONFIG_HOME");
+            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", config);
+            try
+            {
+                Utils.LogException(new InvalidOperationException("Feed failed"));
+                Assert.Contains("Feed failed", File.ReadAllText(Path.Combine(config, "Northwind", "Log", "WelcomeScreenXT.log")));
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", saved);
+                if (Directory.Exists(config)) Directory.Delete(config, true);
+            }
         }
 
         [Fact]

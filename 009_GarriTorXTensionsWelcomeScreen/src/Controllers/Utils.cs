@@ -197,6 +197,8 @@ namespace GarriTor.XTensions.WelcomeScreen.Controllers
             builder.AppendLine("********************************************************************************");
             builder.Append(LogFormattedError(ex, 0));
             builder.AppendLine("********************************************************************************");
+            // StreamWriter creates no folders, so the Log folder is made first when it is new.
+            Directory.CreateDirectory(Path.GetDirectoryName(path));
             StreamWriter writer = new StreamWriter(path, true);
             writer.Write(builder);
             writer.Close();

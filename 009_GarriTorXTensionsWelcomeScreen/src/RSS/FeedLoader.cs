@@ -6,8 +6,8 @@ namespace GarriTor.XTensions.WelcomeScreen.RSS
     using System.Xml.Linq;
 
     /// <summary>
-    /// Wraps a single XmlReader, so only the first GetDocument call reads the document; a later
-    /// call finds the reader already consumed.
+    /// Wraps a single XmlReader, so only the first GetDocument call reads the document; it closes
+    /// the reader and its stream, and a later call finds the reader closed.
     /// </summary>
     public class FeedLoader
     {
@@ -26,7 +26,10 @@ namespace GarriTor.XTensions.WelcomeScreen.RSS
 
         public XDocument GetDocument()
         {
-            return XDocument.Load(this.mXMLReader);
+            using (this.mXMLReader)
+            {
+                return XDocument.Load(this.mXMLReader);
+            }
         }
     }
 }

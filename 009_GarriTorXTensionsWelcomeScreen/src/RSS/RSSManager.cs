@@ -67,9 +67,20 @@ namespace GarriTor.XTensions.WelcomeScreen.RSS
             }
             if (feed != null)
             {
-                // This query is deferred: RSSChannel objects are rebuilt on every enumeration, so
-                // parse errors in a channel surface in GetRSSChannelInternal.
-                this.Channels = from channel in feed.Root.Elements("channel") select new RSSChannel(channel);
+                // Each channel is parsed once here. One whose category, locale or index can't be
+                // read is left out, so it can't fail the lookups of the others.
+                List<RSSChannel> channels = new List<RSSChannel>();
+                foreach (XElement channel in feed.Root.Elements("channel"))
+                {
+                    try
+                    {
+                        channels.Add(new RSSChannel(channel));
+                    }
+                    catch (Exception)
+                    {
+                    }
+                }
+                this.Channels = channels;
             }
             else
             {

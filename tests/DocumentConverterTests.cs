@@ -50,6 +50,10 @@ namespace Alrarix.Tests
                 Assert.False(ConversionUtil.ConvertProject(Path.Combine(root, "Missing.qxp")));
                 Assert.False(File.Exists(Path.Combine(root, "Picture_9x.qxp")));
                 Assert.False(File.Exists(Path.Combine(root, "Missing_9x.qxp")));
+
+                // A copy that can't be written is a failed conversion.
+                Directory.CreateDirectory(Path.Combine(root, "Locked_9x.qxp"));
+                Assert.False(ConversionUtil.ConvertProject(Write("Locked.qxp", "Project ", "XDOC Print")));
             }
             finally
             {

@@ -5,6 +5,7 @@ using System.Text;
 using System.IO;
 using ALRARIX.MANAGED.LAYOUTENGINE.PROJECT;
 using ALRARIX.MANAGED.IO;
+using ALRARIX.MANAGED.COMMON;
 
 namespace SollaRo
 {
@@ -25,8 +26,8 @@ namespace SollaRo
         private static IProject mProject;
 
         /// <summary>
-        /// The result is reassigned at each step. When a project was opened, the close result is
-        /// what gets returned.
+        /// The result is reassigned at each step. When a project was opened, it holds only when the
+        /// export, its save and the close all succeeded.
         /// </summary>
         public static bool ConvertProject(string fileName)
         {
@@ -107,10 +108,10 @@ namespace SollaRo
                             if (success)
                             {
                                 // A command that cannot execute is skipped silently, and success
-                                // stays true.
+                                // stays true; a save that fails makes it false.
                                 if (saveProject.CanExecute())
                                 {
-                                    saveProject.Execute();
+                                    success = saveProject.Execute() == ErrorCode.kNoErr;
                                 }
                             }
                         }
@@ -118,10 +119,11 @@ namespace SollaRo
 
                     if (mProject != null)
                     {
-                        success = pcf.CloseProject(mProject);
+                        bool closed = pcf.CloseProject(mProject);
+                        success = success && closed;
                         // mProject is cleared only when closing succeeds. Otherwise it keeps the
                         // reference.
-                        if (success)
+                        if (closed)
                         {
                             mProject = null;
                         }
@@ -130,8 +132,9 @@ namespace SollaRo
             }
             catch (Exception)
             {
-                // Any exception from opening, exporting or saving still releases the project so
-                // the next call starts clean.
+                // Any exception from opening, exporting or saving fails the conversion and still
+                // releases the project so the next call starts clean.
+                success = false;
                 if (mProject != null)
                 {
                     pcf.CloseProject(mProject);

@@ -87,8 +87,8 @@ namespace SollaRo
         }
 
         /// <summary>
-        /// Runs off the UI thread. Exceptions are swallowed so that RunWorkerCompleted still fires
-        /// and re-enables the buttons, leaving mLayoutEngine null or uninitialized.
+        /// Runs off the UI thread. Exceptions are swallowed so that RunWorkerCompleted still fires;
+        /// it enables the buttons only when Initialize returned true.
         /// </summary>
         private void worker_DoWork(object sender, DoWorkEventArgs e)
         {
@@ -97,7 +97,7 @@ namespace SollaRo
             ApplicationConfiguration config = new ApplicationConfiguration();
 
             mLayoutEngine = new IApplication();
-            mLayoutEngine.Initialize(config);
+            e.Result = mLayoutEngine.Initialize(config);
 
             }
             catch (Exception) { }
@@ -106,6 +106,11 @@ namespace SollaRo
         private void worker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
             mSpinnerView.Visibility = Visibility.Hidden;
+            if (!true.Equals(e.Result))
+            {
+                MessageBox.Show("The layout engine could not be started, so no file can be converted.", "", MessageBoxButton.OK);
+                return;
+            }
             mConvertButtons.IsEnabled = true;
             mIncludeSubfolders.IsEnabled = true;
         }
@@ -187,23 +192,22 @@ namespace SollaRo
                         {
 
                             beginConvertUI();
+                            // Only names whose lower-cased extension is in this list are
+                            // converted. The empty entry matches files with no extension.
+                            string[] extensions = { ".qxp", ".qpt", ".qxd", ".qxt", ".qxl", ".qxb", ".a$v", "" };
                             // Only a multi-file run shows the progress bar and cancel button. A
                             // single file shows just the status text.
                             if (openFileDialog.FileNames.Length > 1)
                             {
                                 mCancelButton.Visibility = Visibility.Visible;
                                 mProgressBar.Visibility = Visibility.Visible;
-                                mProgressBar.Maximum = openFileDialog.FileNames.Length;
+                                mProgressBar.Maximum = openFileDialog.FileNames.Count(f => extensions.Contains(Path.GetExtension(f).ToLower()));
                             }
                             else
                             {
                                 mProgressBar.Visibility = Visibility.Hidden;
                                 mCancelButton.Visibility = Visibility.Hidden;
                             }
-
-                            // Only names whose lower-cased extension is in this list are
-                            // converted. The empty entry matches files with no extension.
-                            string[] extensions = { ".qxp", ".qpt", ".qxd", ".qxt", ".qxl", ".qxb", "a$v", "" };
 
                             foreach (var file in openFileDialog.FileNames.Where(f => extensions.Contains(Path.GetExtension(f).ToLower())).ToArray())
                             {
@@ -279,12 +283,12 @@ namespace SollaRo
 
                     if (folder.Exists)
                     {
-                        string[] extensions = { ".qxp", ".qpt", ".qxd", ".qxt", ".qxl", ".qxb", "a$v", "" };
-                        // Recursion into subfolders follows the checkbox. Filtering uses the same
-                        // extension list as FileClick.
+                        string[] extensions = { ".qxp", ".qpt", ".qxd", ".qxt", ".qxl", ".qxb", ".a$v", "" };
+                        // Recursion into subfolders follows the checkbox, and skips a subfolder
+                        // that can't be read. Filtering uses the same extension list as FileClick.
                         FileInfo[] fileInfo =
                             ((mIncludeSubfolders.IsChecked == true) ?
-                            folder.GetFiles("*.*", SearchOption.AllDirectories).Where(f => extensions.Contains(Path.GetExtension(f.Name).ToLower())) :
+                            GetReadableFiles(folder).Where(f => extensions.Contains(Path.GetExtension(f.Name).ToLower())) :
                             folder.GetFiles().Where(f => extensions.Contains(Path.GetExtension(f.Name).ToLower()))).ToArray();
                         mCancelledButtonClicked = false;
 
@@ -346,6 +350,22 @@ namespace SollaRo
             catch (Exception)
             { }
             ;
+        }
+
+        /// <summary>
+        /// The files of a folder and of all its subfolders; a folder that can't be read is left
+        /// out instead of ending the whole listing.
+        /// </summary>
+        private static FileInfo[] GetReadableFiles(DirectoryInfo folder)
+        {
+            try
+            {
+                return folder.GetFiles().Concat(folder.GetDirectories().SelectMany(GetReadableFiles)).ToArray();
+            }
+            catch (UnauthorizedAccessException)
+            {
+                return new FileInfo[0];
+            }
         }
 
         /**

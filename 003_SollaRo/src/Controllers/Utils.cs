@@ -184,19 +184,20 @@ namespace SollaRo.Controllers
         }
         
         /// <summary>
-        /// Appends one framed entry per call. The Log folder must already exist, because
-        /// StreamWriter does not create directories and throws when one is missing.
+        /// Appends one framed entry per call. The Log folder is created first when it is missing,
+        /// because StreamWriter does not create directories.
         /// </summary>
         internal static void LogException(Exception ex)
         {
             string logFile = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + "\\Fabrikam\\Log\\QDConverter.log";
             StringBuilder builder = new StringBuilder();
             builder.AppendLine("********************************************************************************");
-            builder.AppendLine("Exception Log: " + DateTime.Now.ToString("yyyy/MM/dd HH:mm::ss"));
+            builder.AppendLine("Exception Log: " + DateTime.Now.ToString("yyyy/MM/dd HH:mm:ss"));
             builder.AppendLine("********************************************************************************");
             builder.Append(LogFormattedError(ex, 0));
             builder.AppendLine("********************************************************************************");
 
+            Directory.CreateDirectory(Path.GetDirectoryName(logFile));
             StreamWriter writer = new StreamWriter(logFile, true);
             writer.Write(builder);
             writer.Close();

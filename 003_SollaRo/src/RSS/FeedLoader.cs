@@ -7,7 +7,7 @@ using System.Windows;
 namespace SollaRo.RSS
 {
     /// <summary>
-    /// Wraps a single XML reader. The reader is consumed by the first GetDocument call.
+    /// Wraps a single XML reader. The first GetDocument call consumes and closes it.
     /// </summary>
     public class FeedLoader
     {
@@ -30,7 +30,10 @@ namespace SollaRo.RSS
 
         public XDocument GetDocument()
         {
-            return XDocument.Load(mXMLReader);
+            using (mXMLReader)
+            {
+                return XDocument.Load(mXMLReader);
+            }
         }
     }
 }

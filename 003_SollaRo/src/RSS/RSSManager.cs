@@ -91,8 +91,20 @@ namespace SollaRo.RSS
 
             if (document != null)
             {
-                // Lazy: RSSChannel objects are rebuilt and parsed on every query.
-                Channels = document.Root.Elements("channel").Select(channel => new RSSChannel(channel));
+                // Each channel is parsed once here. One whose category, locale or index can't be
+                // read is left out, so it can't fail the lookups of the others.
+                List<RSSChannel> channels = new List<RSSChannel>();
+                foreach (XElement channel in document.Root.Elements("channel"))
+                {
+                    try
+                    {
+                        channels.Add(new RSSChannel(channel));
+                    }
+                    catch (Exception)
+                    {
+                    }
+                }
+                Channels = channels;
             }
             else
             {

@@ -190,10 +190,12 @@ namespace Alrarix.Qcef
 				if (json.ContainsKey("showDelay"))
 					showDelay = Convert.ToInt32(json["showDelay"]);
 
-				BrowserWindow myDialog = new BrowserWindow(url, windowName, width, height, resizable, titlebar, showDelay);
-				myDialog.ShowDialog();
+				using (BrowserWindow myDialog = new BrowserWindow(url, windowName, width, height, resizable, titlebar, showDelay))
+				{
+					myDialog.ShowDialog();
 
-				return myDialog.GetResponse();
+					return myDialog.GetResponse();
+				}
 			}
 			catch (Exception e1)
 			{
@@ -223,25 +225,26 @@ namespace Alrarix.Qcef
 				url += "?";
 			url += "hostComponent=" + mHostComponent;
 
-			BrowserWindow myDialog = new BrowserWindow(url, windowName, width, height, resizable, titlebar, showDelay);
-
-			if (onCloseHandler != null)
+			using (BrowserWindow myDialog = new BrowserWindow(url, windowName, width, height, resizable, titlebar, showDelay))
 			{
-				myDialog.FormClosing += (object sender, FormClosingEventArgs args) => {
-					var result = myDialog.GetResponse();
+				if (onCloseHandler != null)
+				{
+					myDialog.FormClosing += (object sender, FormClosingEventArgs args) => {
+						var result = myDialog.GetResponse();
 
-					if (!String.IsNullOrEmpty(result) && result != "{}" && !onCloseHandler(result))
-					{
-						myDialog.SetResponse("");
-						args.Cancel = true;
-						return;
-					}
-				};
-				
+						if (!String.IsNullOrEmpty(result) && result != "{}" && !onCloseHandler(result))
+						{
+							myDialog.SetResponse("");
+							args.Cancel = true;
+							return;
+						}
+					};
+					
+				}
+
+				myDialog.ShowDialog();
+				return myDialog.GetResponse();
 			}
-
-			myDialog.ShowDialog();
-			return myDialog.GetResponse();
 		}
 
 		private string PickFolder(string apiParams)
@@ -268,7 +271,9 @@ namespace Alrarix.Qcef
 			}
 			catch (Exception e2)
 			{
-				return e2.ToString();
+				//No folder was chosen: the answer is empty, as when the dialog is cancelled
+				Console.WriteLine(e2);
+				return "";
 			}
 		}
 
@@ -298,8 +303,9 @@ namespace Alrarix.Qcef
 			}
 			catch (Exception e1)
 			{
+				//No file was chosen: the answer is empty, as when the dialog is cancelled
 				Console.WriteLine(e1);
-				return e1.ToString();
+				return "";
 			}
 		}
 

@@ -41,9 +41,13 @@ namespace Alrarix.Qcef
 		Timer mTimer;
 		private void StartTimer()
 		{
-			mTimer = new Timer();
-			mTimer.Tick += OnTimerEvent;
-			mTimer.Interval = 5;
+			// One timer serves every InitCEF: a later call restarts it rather than adding another.
+			if (mTimer == null)
+			{
+				mTimer = new Timer();
+				mTimer.Tick += OnTimerEvent;
+				mTimer.Interval = 5;
+			}
 			mTimer.Start();
 		}
 
@@ -87,8 +91,18 @@ namespace Alrarix.Qcef
 			CloseAllBrowsers();
 
 			//After all the browsers are closed by default we are waitiing for 2 more seconds
-			//for other active processes to get closed.
-			System.Threading.Thread.Sleep(2000);
+			//for other active processes to get closed. Messages and the pending-task timer keep
+			//running meanwhile, so that the browsers can finish closing.
+			DateTime waitEnd = DateTime.Now.AddSeconds(2);
+			while (DateTime.Now < waitEnd)
+			{
+				Application.DoEvents();
+				System.Threading.Thread.Sleep(5);
+			}
+
+			//No pending tasks run once CEF is deinitialized; InitCEF starts the timer again.
+			if (mTimer != null)
+				mTimer.Stop();
 
 			//QCEF Deinit method. Host application to take care of this call
 			return QcefApiWrapper.DeInitCEF();
@@ -135,7 +149,8 @@ namespace Alrarix.Qcef
 		public void RegisterApiHandler(String apiNameSpace, APIHandler handler)
 		{
 			//Adding additional safty to make sure there are no dangling pointers to delegates
-			mAPIhandlers.Add(apiNameSpace, handler);
+			//A namespace registered again gets the new handler, here as in the native layer
+			mAPIhandlers[apiNameSpace] = handler;
 			QcefApiWrapper.RegisterAPIRequestHandler(apiNameSpace, handler);
 		}
 

@@ -60,7 +60,8 @@ namespace Alrarix.Tests
             string video = Write("media/clip.mp4", "not really a video");
             Write("book/OEBPS/Flow_0.xhtml", "<?xml version=\"1.0\" encoding=\"utf-8\"?><html xmlns=\"http://www.w3.org/1999/xhtml\"><head><title>One</title></head>" +
                 "<body><p>Intro</p><p><video id=\"box1\" src=\"clip.mp4\" controls=\"controls\"/></p></body></html>");
-            Write("book/OEBPS/Flow_1.xhtml", "<?xml version=\"1.0\" encoding=\"utf-8\"?><html xmlns=\"http://www.w3.org/1999/xhtml\"><head><title>Two</title></head><body><p>Two</p></body></html>");
+            Write("book/OEBPS/Flow_1.xhtml", "<?xml version=\"1.0\" encoding=\"utf-8\"?><!DOCTYPE html PUBLIC \"-//W3C//DTD XHTML 1.1//EN\" \"http://www.w3.org/TR/xhtml11/DTD/xhtml11.dtd\">" +
+                "<html xmlns=\"http://www.w3.org/1999/xhtml\"><head><title>Two</title></head><body><p>Two&nbsp;pages</p></body></html>");
             Write("book/OEBPS/Metadata.xml", "<Metadata><Edition Name=\"Test Book\"/><StoryDirection Type=\"VERTICAL\"/></Metadata>");
             Png("book/OEBPS/images/figure.png");
             Write("book/AssetList.xml", "<AssetList><Asset Type=\"video\" ID=\"box1\"><Path>" + video + "</Path></Asset></AssetList>");
@@ -94,6 +95,8 @@ namespace Alrarix.Tests
                 Assert.Equal("not really a video", Read(zip, "OEBPS/" + source));
                 Assert.Contains("href=\"" + source + "\" media-type=\"video/mp4\"", opf);
                 Assert.NotNull(zip.GetEntry("OEBPS/images/cover.png"));
+                // A chapter that the parser can't read (an entity of the DTD) is packaged as it was.
+                Assert.Contains("<p>Two&nbsp;pages</p>", Read(zip, "OEBPS/Flow_1.xhtml"));
             }
         }
 
@@ -157,11 +160,13 @@ namespace Alrarix.Tests
                 Assert.Equal(2, names.Count(n => n.StartsWith(viewer.Replace(".html", "/"))));
             }
 
-            // A second, different book packaged after it holds only its own resources and pages.
+            // A second, different book packaged after it holds only its own resources and pages,
+            // and its content types part, a single file here, with the types added for its metadata.
             Png("second/beta.png");
+            Write("second/Metadata.xml", "<Metadata/>");
             using (ZipArchive zip = new ZipArchive(File.Create(Path.Combine(root, "second", "second.xps")), ZipArchiveMode.Create))
             {
-                AddText(zip, "[Content_Types].xml/[0].last.piece", "<Types xmlns=\"http://schemas.openxmlformats.org/package/2006/content-types\"><Default Extension=\"png\" ContentType=\"image/png\"/></Types>");
+                AddText(zip, "[Content_Types].xml", "<Types xmlns=\"http://schemas.openxmlformats.org/package/2006/content-types\"><Default Extension=\"png\" ContentType=\"image/png\"/></Types>");
                 AddText(zip, "Documents/1/Pages/cover.fpage", "<FixedPage><ImageBrush ImageSource=\"/Resources/beta.png\"/></FixedPage>");
                 zip.CreateEntryFromFile(Path.Combine(root, "second", "beta.png"), "Resources/beta.png");
             }
@@ -169,8 +174,11 @@ namespace Alrarix.Tests
             string second = Path.Combine(root, "out", "second.xps");
             Assert.Equal(PackageErrors.QXP_OK, Package.CreateBlioPackage(Path.Combine(root, "second"), second, new settings(1, 90, 0)));
             using (ZipArchive zip = new ZipArchive(File.OpenRead(second)))
-                Assert.Equal(new[] { "Documents/1/Pages/cover.fpage", "Resources/beta.png", "[Content_Types].xml/[0].last.piece" },
+            {
+                Assert.Equal(new[] { "Documents/1/Other/KNFB/Metadata.xml", "Documents/1/Pages/cover.fpage", "Resources/beta.png", "[Content_Types].xml" },
                     zip.Entries.Select(e => e.FullName).OrderBy(n => n, StringComparer.Ordinal).ToArray());
+                Assert.Matches("^<Types [^>]*><Default Extension=\"png\" ContentType=\"image/png\"/><Default Extension=\"xml\" ContentType=\"text/xml\" />.*</Types>$", Read(zip, "[Content_Types].xml"));
+            }
         }
 
         [Fact]
@@ -194,6 +202,12 @@ namespace Alrarix.Tests
             Assert.Equal(PackageErrors.QXP_ERR_REFLOW_FILES_MISSING, Package.CreateEPubPackage(Path.Combine(root, "empty"), destination, epub));
             Write("bare/OEBPS/Flow_0.xhtml", "<html/>");
             Assert.Equal(PackageErrors.QXP_ERR_ASSETLIST_MISSING, Package.CreateEPubPackage(Path.Combine(root, "bare"), destination, epub));
+            // An asset list that can't be read counts as missing.
+            Write("bare/AssetList.xml", "<AssetList>");
+            Assert.Equal(PackageErrors.QXP_ERR_ASSETLIST_MISSING, Package.CreateEPubPackage(Path.Combine(root, "bare"), destination, epub));
+            Write("empty/book.xps", "not a package");
+            Write("empty/AssetList.xml", "<AssetList>");
+            Assert.Equal(PackageErrors.QXP_ERR_ASSETLIST_MISSING, Package.CreateBlioPackage(Path.Combine(root, "empty"), destination, new settings()));
 
             Assert.False(Directory.GetFiles(Path.Combine(root, "out")).Any());
             Assert.Equal("Incorrect error code!", PackageErrors.GetErrorString(PackageErrors.QXP_ERR_DOT_NET_FRAMEWORK_MISMATCH));

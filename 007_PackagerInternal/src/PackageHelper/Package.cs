@@ -143,17 +143,16 @@ namespace PackageHelper
                         //Get rid of BOM.
 
                         UTF8Encoding utf8WithoutBOM = new System.Text.UTF8Encoding(false);
-                        TextReader reader = new StreamReader(blioAssetFile, utf8WithoutBOM);
-
-                        assetList = (AssetList)serializer.Deserialize(reader);
-                        reader.Close();
+                        using (TextReader reader = new StreamReader(blioAssetFile, utf8WithoutBOM))
+                        {
+                            assetList = (AssetList)serializer.Deserialize(reader);
+                        }
                     }
                     catch (Exception ex)
                     {
-                        // An unreadable or malformed AssetList.xml does not stop packaging; it
-                        // falls back to an empty list, and packaging goes on from there.
-                        assetList = new AssetList();
-                        
+                        // An unreadable or malformed AssetList.xml stops packaging, as a missing
+                        // one does.
+                        return (uint)PackageHelperError.Blio_Error_No_Asset_List;
                     }
                     assetList.sourceDir = sourceDir;
                     assetList.destDir = destFolder;

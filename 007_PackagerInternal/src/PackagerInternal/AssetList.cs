@@ -418,9 +418,10 @@ namespace PackagerInternal
                     if (Path.GetFileName(file).ToLower() == "thumbs.db") continue;
 
                     // Keeps the path from "Flow\" onward. For example, C:\src\Flow\a\b.xml becomes
-                    // Flow\a\b.xml. If there were no match, Substring would throw and the file
-                    // would be skipped.
-                    i = file.Replace('/', '\\').IndexOf(@"Flow\");
+                    // Flow\a\b.xml. The search starts at the end of sourceDir, so a folder named
+                    // Flow above the source folder is passed over. If there were no match,
+                    // Substring would throw and the file would be skipped.
+                    i = file.Replace('/', '\\').IndexOf(@"Flow\", sourceDir.Length - 1);
 
                     try {
                         string innerPath = file.Substring(i);
@@ -826,7 +827,7 @@ namespace PackagerInternal
         /// <summary>
         /// Rebuilds the temp tree. It returns CANNOTDELETE if the old base folder cannot be
         /// removed, NOTEMPLATES if the Templates folder is absent, and CANNOTWRITE if folder
-        /// creation fails.
+        /// creation or the copy of the templates fails.
         /// </summary>
         private uint SetupAssetTempDir()
         {
@@ -856,10 +857,10 @@ namespace PackagerInternal
                             Directory.Delete(assetTempDir + @"KNFB\EnhancedContent\OverlayAssets\Video", true);
                     }
                     catch (Exception ex) {
-                        // A failed template copy is only logged. Setup still reports ERROR_OK, and
-                        // the later template copies in CollectAssets then fail inside their own
-                        // catch blocks.
+                        // A failed template copy is logged and reported, since every url and
+                        // slideshow asset is built from these templates.
                         System.Console.Error.WriteLine(ex.Message);
+                        return (uint)Packager.ERROR_CODES.ERROR_TEMPDIR_CANNOTWRITE;
                     }
                 }
                 else return (uint)Packager.ERROR_CODES.ERROR_TEMPDIR_NOTEMPLATES;

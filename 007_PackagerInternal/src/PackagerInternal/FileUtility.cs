@@ -39,9 +39,10 @@ namespace PackagerInternal
             content = Regex.Replace(content, searchText, replaceText);
             // Passing false truncates the file, so content that gets shorter leaves no old tail
             // behind.
-            StreamWriter sw = new StreamWriter(filePath, false, noBomEncoding);
-            sw.Write(content);
-            sw.Close();
+            using (StreamWriter sw = new StreamWriter(filePath, false, noBomEncoding))
+            {
+                sw.Write(content);
+            }
         }
 
         /// <summary>

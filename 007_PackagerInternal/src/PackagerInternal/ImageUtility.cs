@@ -97,17 +97,16 @@ namespace PackagerInternal
             try
             {
                 // The second argument applies any embedded colour profile while decoding.
-                Image image = Image.FromFile(NativePath(tiffFilePath), true);
-
-                ImageCodecInfo codec = GetEncoderInfo("image/jpeg");
-                System.Drawing.Imaging.Encoder encoder = System.Drawing.Imaging.Encoder.Quality;
-                EncoderParameter parameter;
-                EncoderParameters encoderParameters = new EncoderParameters(1);
-                parameter = new EncoderParameter(encoder, compressionLevel);
-                encoderParameters.Param[0] = parameter;
-                image.Save(NativePath(newJpegFilePath), codec, encoderParameters);
-
-                image.Dispose();
+                using (Image image = Image.FromFile(NativePath(tiffFilePath), true))
+                {
+                    ImageCodecInfo codec = GetEncoderInfo("image/jpeg");
+                    System.Drawing.Imaging.Encoder encoder = System.Drawing.Imaging.Encoder.Quality;
+                    EncoderParameter parameter;
+                    EncoderParameters encoderParameters = new EncoderParameters(1);
+                    parameter = new EncoderParameter(encoder, compressionLevel);
+                    encoderParameters.Param[0] = parameter;
+                    image.Save(NativePath(newJpegFilePath), codec, encoderParameters);
+                }
                 return true;
             }
             catch (Exception)
@@ -120,10 +119,10 @@ namespace PackagerInternal
         {
             try
             {
-                Image image = Image.FromFile(NativePath(tiffFilePath), true);
-                image.Save(NativePath(newPngFilePath), ImageFormat.Png);
-
-                image.Dispose();
+                using (Image image = Image.FromFile(NativePath(tiffFilePath), true))
+                {
+                    image.Save(NativePath(newPngFilePath), ImageFormat.Png);
+                }
                 return true;
             }
             catch (Exception)

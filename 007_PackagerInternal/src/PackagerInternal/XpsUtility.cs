@@ -185,6 +185,8 @@ namespace PackagerInternal
             {
                 Console.WriteLine(exception.Message);
                 Console.WriteLine("Unable to open package!");
+                // Passed on, so that CompressXps stops before any entry of the package is deleted.
+                throw;
             }
         }
 
@@ -275,12 +277,13 @@ namespace PackagerInternal
 
             UTF8Encoding noBomEncoding;
 
-            // In an interleaved package "[Content_Types].xml" is a folder of pieces, so this only
-            // acts when that folder exists. A single-file content types part is left untouched.
-            if (Directory.Exists(tempDir + "BlioTemp\\xpsTemp\\[Content_Types].xml"))
+            // In an interleaved package "[Content_Types].xml" is a folder of pieces, otherwise a
+            // single file; each piece, or the one file, is updated.
+            string contentTypes = tempDir + "BlioTemp\\xpsTemp\\[Content_Types].xml";
+            if (Directory.Exists(contentTypes) || File.Exists(contentTypes))
             {
                 noBomEncoding = new UTF8Encoding(false);
-                string[] data = Directory.GetFileSystemEntries(tempDir + "BlioTemp\\xpsTemp\\[Content_Types].xml");
+                string[] data = File.Exists(contentTypes) ? new string[] { contentTypes } : Directory.GetFileSystemEntries(contentTypes);
 
                 foreach (string filePath in data)
                 {
@@ -296,10 +299,9 @@ namespace PackagerInternal
                         oldTextToFind = keyValue.Key;
                         newTextToFind = keyValue.Value;
 
-                        // The file names are used as regex patterns, so the '.' before the
-                        // extension matches any character. A name that is a prefix of another name
-                        // also matches inside the longer name.
-                        content = Regex.Replace(content, oldTextToFind, newTextToFind);
+                        // The file names are matched literally. A name that is a prefix of another
+                        // name also matches inside the longer name.
+                        content = Regex.Replace(content, Regex.Escape(oldTextToFind), newTextToFind);
                     }
 
                     // Requires the single-format rule set by CheckIfAnyImageHasAlpha, otherwise
@@ -337,7 +339,7 @@ namespace PackagerInternal
                         oldTextToFind = keyValue.Key;
                         newTextToFind = keyValue.Value;
 
-                        content = Regex.Replace(content, oldTextToFind, newTextToFind);
+                        content = Regex.Replace(content, Regex.Escape(oldTextToFind), newTextToFind);
                     }
          
 
@@ -351,7 +353,7 @@ namespace PackagerInternal
 
         /// <summary>
         /// Removes exactly the parts that AddLatestFilesToZip re-adds, so the order of these steps
-        /// matters. This prefix test is case-sensitive, unlike the one used for extraction.
+        /// matters. This prefix test ignores case, as the one used for extraction does.
         /// </summary>
         private void DeleteExistingZipEntries()
         {
@@ -364,18 +366,18 @@ namespace PackagerInternal
 
             foreach (ZipStorer.ZipFileEntry entry in entries)
             {
-                if (entry.FilenameInZip.StartsWith("[Content_Types].xml"))
+                if (entry.FilenameInZip.StartsWith("[Content_Types].xml", StringComparison.OrdinalIgnoreCase))
                 {
                     entriesToDelete.Add(entry);
                 }
 
 
-                if (entry.FilenameInZip.StartsWith("Resources/"))
+                if (entry.FilenameInZip.StartsWith("Resources/", StringComparison.OrdinalIgnoreCase))
                 {
                     entriesToDelete.Add(entry);
                 }
 
-                if (entry.FilenameInZip.StartsWith("Documents/1/Pages/"))
+                if (entry.FilenameInZip.StartsWith("Documents/1/Pages/", StringComparison.OrdinalIgnoreCase))
                 {
                     entriesToDelete.Add(entry);
                 }
@@ -403,6 +405,11 @@ namespace PackagerInternal
                 {
                     storer.AddFile(ZipStorer.Compression.Store, filePath, @"[Content_Types].xml/" + Path.GetFileName(filePath), "");
                 }
+            }
+            else if (File.Exists(tempDir + "BlioTemp\\xpsTemp\\[Content_Types].xml"))
+            {
+                // A single-file content types part goes back under its own name.
+                storer.AddFile(ZipStorer.Compression.Store, tempDir + "BlioTemp\\xpsTemp\\[Content_Types].xml", @"[Content_Types].xml", "");
             }
 
 
@@ -515,6 +522,18 @@ namespace PackagerInternal
                             }
                         }
                     }
+                }
+                else if (File.Exists(tempDir + "BlioTemp\\xpsTemp\\[Content_Types].xml"))
+                {
+                    // A single-file part gets the Default entries that it lacks before its end tag.
+                    string contentTypes = tempDir + "BlioTemp\\xpsTemp\\[Content_Types].xml";
+                    string defaults = "";
+                    foreach (KeyValuePair<string, string> keyValue in registeredFileTypes)
+                    {
+                        if (!FileUtility.FindInFile(contentTypes, @"Extension=""" + keyValue.Key + @""""))
+                            defaults += @"<Default Extension=""" + keyValue.Key + @""" ContentType=""" + keyValue.Value + @""" />";
+                    }
+                    FileUtility.ReplaceInFile(contentTypes, "</Types>", defaults + "</Types>");
                 }
             }
         }

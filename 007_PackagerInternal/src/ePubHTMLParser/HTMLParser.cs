@@ -2,6 +2,7 @@ using System;
 using System.Xml;
 using System.Collections;
 using System.Drawing;
+using System.Globalization;
 using PackagerInternal;
 
 namespace ePubHTMLParser
@@ -52,9 +53,10 @@ namespace ePubHTMLParser
 			}
 			catch(Exception ex)
 			{
-				// Load errors are only logged, so a caller gets a parser whose document may be
-				// null or only partly processed.
+				// Load errors are only logged; the document is dropped, so that Save leaves the file
+				// as it was rather than writing a partly read document over it.
 				Console.Error.WriteLine(ex.Message);
+				xmlDoc = null;
 			}
 		}
 		
@@ -165,8 +167,8 @@ namespace ePubHTMLParser
 			bool? maintainAspectRatio = attrib[ePropertyNames.kElementSizeType] as bool?;
 			if(elementHeight != null && elementWidth != null)
 			{
-				string height = elementHeight.ToString();
-				string width = elementWidth.ToString();	
+				string height = elementHeight.Value.ToString(CultureInfo.InvariantCulture);
+				string width = elementWidth.Value.ToString(CultureInfo.InvariantCulture);	
 				// With the flag set, the numbers are written as percentages in a style attribute.
 				// For example 50 and 80 give "height:50%; width:80%;". Any old pixel attributes
 				// are removed so they do not conflict.
@@ -317,15 +319,17 @@ namespace ePubHTMLParser
 			xmlSettings.IndentChars = "  ";
 			xmlSettings.NewLineOnAttributes = false;
 			xmlSettings.NewLineHandling = NewLineHandling.None;
+			// A document that could not be read is not written back.
+			if (xmlDoc == null) { return false; }
 			try
             {
-				// The writer is not closed when writing throws.
-				XmlWriter xmlWriter = XmlWriter.Create(filePath, xmlSettings);
-	 			xmlDoc.WriteContentTo(xmlWriter);
-				xmlWriter.Flush();
-				xmlWriter.Close();
+				using (XmlWriter xmlWriter = XmlWriter.Create(filePath, xmlSettings))
+				{
+		 			xmlDoc.WriteContentTo(xmlWriter);
+					xmlWriter.Flush();
+				}
             }
-            catch (Exception) { }
+            catch (Exception) { return false; }
            
 			return true;
 		}

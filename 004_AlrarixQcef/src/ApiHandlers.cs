@@ -225,26 +225,28 @@ namespace Alrarix.Qcef
 				url += "?";
 			url += "hostComponent=" + mHostComponent;
 
-			using (BrowserWindow myDialog = new BrowserWindow(url, windowName, width, height, resizable, titlebar, showDelay))
+			BrowserWindow myDialog = new BrowserWindow(url, windowName, width, height, resizable, titlebar, showDelay);
+
+			if (onCloseHandler != null)
 			{
-				if (onCloseHandler != null)
-				{
-					myDialog.FormClosing += (object sender, FormClosingEventArgs args) => {
-						var result = myDialog.GetResponse();
+				myDialog.FormClosing += (object sender, FormClosingEventArgs args) => {
+					var result = myDialog.GetResponse();
 
-						if (!String.IsNullOrEmpty(result) && result != "{}" && !onCloseHandler(result))
-						{
-							myDialog.SetResponse("");
-							args.Cancel = true;
-							return;
-						}
-					};
-					
-				}
-
-				myDialog.ShowDialog();
-				return myDialog.GetResponse();
+					if (!String.IsNullOrEmpty(result) && result != "{}" && !onCloseHandler(result))
+					{
+						myDialog.SetResponse("");
+						args.Cancel = true;
+						return;
+					}
+				};
+				
 			}
+
+			myDialog.ShowDialog();
+			string response = myDialog.GetResponse();
+			//A dialog shown modally is not disposed when it closes
+			myDialog.Dispose();
+			return response;
 		}
 
 		private string PickFolder(string apiParams)

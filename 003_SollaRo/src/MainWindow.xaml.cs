@@ -195,13 +195,14 @@ namespace SollaRo
                             // Only names whose lower-cased extension is in this list are
                             // converted. The empty entry matches files with no extension.
                             string[] extensions = { ".qxp", ".qpt", ".qxd", ".qxt", ".qxl", ".qxb", ".a$v", "" };
+                            string[] files = openFileDialog.FileNames.Where(f => extensions.Contains(Path.GetExtension(f).ToLower())).ToArray();
                             // Only a multi-file run shows the progress bar and cancel button. A
                             // single file shows just the status text.
                             if (openFileDialog.FileNames.Length > 1)
                             {
                                 mCancelButton.Visibility = Visibility.Visible;
                                 mProgressBar.Visibility = Visibility.Visible;
-                                mProgressBar.Maximum = openFileDialog.FileNames.Count(f => extensions.Contains(Path.GetExtension(f).ToLower()));
+                                mProgressBar.Maximum = files.Length;
                             }
                             else
                             {
@@ -209,7 +210,7 @@ namespace SollaRo
                                 mCancelButton.Visibility = Visibility.Hidden;
                             }
 
-                            foreach (var file in openFileDialog.FileNames.Where(f => extensions.Contains(Path.GetExtension(f).ToLower())).ToArray())
+                            foreach (var file in files)
                             {
                                 try
                                 {

@@ -21,7 +21,7 @@ namespace ALRARIX.MANAGED
             // With disposing false, nothing here is released.
             if (disposing)
             {
-                this.gs();
+                DeleteWrappedObject();
             }
         }
 

@@ -8,11 +8,6 @@ namespace ALRARIX.MANAGED
         {
             mWrappedObject = (ALRARIX.ICollection*)baseP;
         }
-
-        private void gs()
-        {
-            DeleteWrappedObject();
-        }
     }
 
     unsafe public partial class ICommand

@@ -1,5 +1,4 @@
 using System;
-using System.Runtime.InteropServices;
 
 using ALRARIX;
 using ALRARIX.MANAGED;
@@ -32,14 +31,14 @@ namespace ALRARIX.MANAGED.LAYOUTENGINE
 
         public override unsafe void* GetBase()
         {
-            return (void*)mWrappedObject;
+            return mWrappedObject;
         }
 
         /// <summary>
         /// Only an explicit Dispose reaches DeleteWrappedObject; with disposing false nothing is
         /// released here.
         /// </summary>
-        protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
+        protected virtual void Dispose(bool disposing)
         {
             if (disposing)
             {

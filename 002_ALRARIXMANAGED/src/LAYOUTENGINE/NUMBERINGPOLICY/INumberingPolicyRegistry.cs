@@ -1,5 +1,4 @@
 using System;
-using System.Runtime.InteropServices;
 
 using ALRARIX.MANAGED;
 
@@ -15,13 +14,13 @@ namespace ALRARIX.MANAGED.LAYOUTENGINE.NUMBERINGPOLICY
 
         public override unsafe void* GetBase()
         {
-            return (void*)mWrappedObject;
+            return mWrappedObject;
         }
 
         /// <summary>
         /// The native object is deleted only when disposing is true.
         /// </summary>
-        protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
+        protected virtual void Dispose(bool disposing)
         {
             if (disposing)
             {

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Runtime.InteropServices;
 
 using ALRARIX.MANAGED;
 using ALRARIX.MANAGED.IO;
@@ -23,7 +22,7 @@ namespace ALRARIX.MANAGED.LAYOUTENGINE.PROJECT
 
         public override unsafe void* GetBase()
         {
-            return (void*)mWrappedObject;
+            return mWrappedObject;
         }
 
         public override unsafe void SetBase(void* baseP)
@@ -94,7 +93,7 @@ namespace ALRARIX.MANAGED.LAYOUTENGINE.PROJECT
         /// <summary>
         /// The native object is deleted only when disposing is true.
         /// </summary>
-        protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
+        protected virtual void Dispose(bool disposing)
         {
             if (disposing)
             {

@@ -21,12 +21,12 @@ namespace ModuleSupport
         {
             // Set by Monitor.Enter only once the lock is actually taken, so the finally block
             // exits only a lock that was acquired.
-            bool __CallInfoLocal = false;
+            bool lockTaken = false;
             RuntimeHelpers.PrepareConstrainedRegions();
             try
             { 
                 RuntimeHelpers.PrepareConstrainedRegions();
-                Monitor.Enter(_lock, ref __CallInfoLocal);
+                Monitor.Enter(_lock, ref lockTaken);
                 // Prepared when it is added so that invoking it later inside the constrained
                 // unload region needs no JIT work at that point.
                 RuntimeHelpers.PrepareDelegate(handler);
@@ -34,7 +34,7 @@ namespace ModuleSupport
             }
             finally
             {
-                if  (__CallInfoLocal)
+                if  (lockTaken)
                     Monitor.Exit(_lock);
             }
         }
@@ -56,12 +56,12 @@ namespace ModuleSupport
         [SecurityCritical]
         private void SingletonDomainUnload (Object source, EventArgs arguments)
         {
-            bool __CallInfoLocal = false;
+            bool lockTaken = false;
             RuntimeHelpers.PrepareConstrainedRegions();
             try 
             { 
                 RuntimeHelpers.PrepareConstrainedRegions();
-                Monitor.Enter(_lock, ref __CallInfoLocal);
+                Monitor.Enter(_lock, ref lockTaken);
                 // The handlers run while the lock is held; a handler that calls AddHandler from
                 // another thread would block until this loop finishes.
                 foreach (EventHandler handler in this)
@@ -69,7 +69,7 @@ namespace ModuleSupport
             }
             finally
             {
-                if (__CallInfoLocal)
+                if (lockTaken)
                     Monitor.Exit(_lock);
             }
         }

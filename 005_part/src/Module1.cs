@@ -76,17 +76,15 @@ internal partial class Module1 {
         int retVal = 2;
         System.IO.DirectoryInfo di = GetDirectoryInfo(This);
         try {
-            byte tempQ;
             // The flag is written as 1 or 0 so native callers get a plain byte boolean.
             if (((di.Attributes 
                         & System.IO.FileAttributes.Hidden) 
                         == System.IO.FileAttributes.Hidden)) {
-                tempQ = 1;
+                *hidden = 1;
             }
             else {
-                tempQ = 0;
+                *hidden = 0;
             }
-            *hidden = tempQ;
             retVal = 0;
         }
         catch (System.Exception e) {
@@ -171,16 +169,14 @@ internal partial class Module1 {
         int retVal = 2;
         System.IO.FileInfo fi = GetFileInfo(This);
         try {
-            byte tempQ;
             if (((fi.Attributes 
                         & System.IO.FileAttributes.Hidden) 
                         == System.IO.FileAttributes.Hidden)) {
-                tempQ = 1;
+                *hidden = 1;
             }
             else {
-                tempQ = 0;
+                *hidden = 0;
             }
-            *hidden = tempQ;
             retVal = 0;
         }
         catch (System.Exception e) {

@@ -43,7 +43,7 @@ namespace SollaRo
                 {
                     // Opening can fail without throwing. The null check below, not this flag,
                     // decides whether to continue.
-                    success = pcf.OpenProjectFromLocation(project, 6, ref mProject);
+                    success = pcf.OpenProjectFromLocation(project, (uint)(ProjectOpenOptions.kSuppressWarnings | ProjectOpenOptions.kSkipMissingFont), ref mProject);
                     if (mProject != null)
                     {
                         // These literals must stay identical, trailing characters included, to

@@ -162,7 +162,7 @@ namespace SollaRo
             {
                 // When the control becomes visible again, rotation restarts from the first item
                 // with empty text, so no fade-out plays.
-                mCurrentIndex = -1;
+                mCurrentIndex = kInvalidIndex;
                 mMasterText.Text = "";
                 ChangeRSSText();
             }

@@ -31,12 +31,12 @@ namespace SollaRo
             {
                 var strFolderRoot = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData).ToString();
 
-                int AlrarixLastIndex = strFolderRoot.LastIndexOf("/");
+                int lastSlashIndex = strFolderRoot.LastIndexOf("/");
                 // Only applies when the path contains "/". It drops the first 8 characters and
                 // everything from the last "/", then converts "/" to "\".
-                if (AlrarixLastIndex > 0)
+                if (lastSlashIndex > 0)
                 {
-                    strFolderRoot = strFolderRoot.Substring(8, AlrarixLastIndex - 8);
+                    strFolderRoot = strFolderRoot.Substring(8, lastSlashIndex - 8);
                     strFolderRoot = strFolderRoot.Replace("/", "\\");
                 }
 

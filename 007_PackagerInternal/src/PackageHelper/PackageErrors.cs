@@ -35,16 +35,16 @@ namespace PackageHelper
             errorList = new Dictionary<uint, string>();
 
             // Codes 11 and 12 get no entry here, so looking them up returns the generic text.
-            errorList.Add(1, "Unable to write to destination folder, cannot proceed with packaging.");
-            errorList.Add(2, "AssetList.xml file is missing inside the folder, cannot proceed with packaging.");
-            errorList.Add(3, "MediaTypes.xml file is missing in the Epub Packager.");
-            errorList.Add(4, "xps file is missing inside the folder, cannot proceed with packaging.");
-            errorList.Add(5, "Source is not a valid folder, please specify path of source folder.");
-            errorList.Add(6, "Unable to modify package.");
-            errorList.Add(7, "'Templates' folder is missing in the Blio Packager");
-            errorList.Add(8, "Unable to initialize components, cannot proceed with packaging.");
-            errorList.Add(9, "Unable to remove BlioTemp folder in user temp folder.");
-            errorList.Add(10, "Unable to create BlioTemp folder in user temp folder.");
+            errorList.Add(QXP_ERR_DESTINATION_NOT_WRITABLE, "Unable to write to destination folder, cannot proceed with packaging.");
+            errorList.Add(QXP_ERR_ASSETLIST_MISSING, "AssetList.xml file is missing inside the folder, cannot proceed with packaging.");
+            errorList.Add(QXP_ERR_MEDIATYPES_XML_MISSING, "MediaTypes.xml file is missing in the Epub Packager.");
+            errorList.Add(QXP_ERR_XPS_MISSING, "xps file is missing inside the folder, cannot proceed with packaging.");
+            errorList.Add(QXP_ERR_SOURCE_INVALID, "Source is not a valid folder, please specify path of source folder.");
+            errorList.Add(QXP_ERR_PACKAGE_NOT_WRITABLE, "Unable to modify package.");
+            errorList.Add(QXP_ERR_TEMPLATES_FOLDER_MISSING, "'Templates' folder is missing in the Blio Packager");
+            errorList.Add(QXP_ERR_INITIALIZATION_FAILED, "Unable to initialize components, cannot proceed with packaging.");
+            errorList.Add(QXP_ERR_TEMP_FOLDER_REMOVAL_FAILED, "Unable to remove BlioTemp folder in user temp folder.");
+            errorList.Add(QXP_ERR_TEMP_FOLDER_CREATION_FAILED, "Unable to create BlioTemp folder in user temp folder.");
             errorList.Add(QXP_ERR_REFLOW_FOLDER_MISSING, "Unable to create epub as reflow folder is missing.");
             errorList.Add(QXP_ERR_REFLOW_FILES_MISSING, "Unable to create epub as reflow files are missing.");
 

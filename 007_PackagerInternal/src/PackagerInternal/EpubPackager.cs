@@ -90,13 +90,13 @@ namespace PackagerInternal
 			}
 			catch(Exception)
 			{
-				return (uint)(PackageErrors.QXP_ERR_INITIALIZATION_FAILED);
+				return PackageErrors.QXP_ERR_INITIALIZATION_FAILED;
 			}
 			
 			// This deletes and recreates the base temp folder. Anything left under it, including
 			// other package folders, is removed.
 			uint err = SetupEpubTempDir();
-			if (err != (uint)(PackageErrors.QXP_OK))
+			if (err != PackageErrors.QXP_OK)
 			{
 				return err;
 			}
@@ -105,7 +105,7 @@ namespace PackagerInternal
 			// is absent.
 			if (!File.Exists(appDir + "MediaTypes.xml"))
 			{
-				return (uint)(PackageErrors.QXP_ERR_MEDIATYPES_XML_MISSING);
+				return PackageErrors.QXP_ERR_MEDIATYPES_XML_MISSING;
 			}
 			
 			// Load and process the xml files.
@@ -116,7 +116,7 @@ namespace PackagerInternal
 			}
 			else
 			{
-				return (uint)(PackageErrors.QXP_ERR_ASSETLIST_MISSING);
+				return PackageErrors.QXP_ERR_ASSETLIST_MISSING;
 			}
 
 			XmlSerializer deserializer = new XmlSerializer(typeof(AssetList));
@@ -133,7 +133,7 @@ namespace PackagerInternal
 			catch(Exception)
 			{
 				// A file that cannot be read or parsed stops packaging, as a missing one does.
-				return (uint)(PackageErrors.QXP_ERR_ASSETLIST_MISSING);
+				return PackageErrors.QXP_ERR_ASSETLIST_MISSING;
 			}
 			assetList.sourceDir = sourceDir;
 			assetList.destDir = destDir;
@@ -143,7 +143,7 @@ namespace PackagerInternal
 
 			PopulateMimeTable();
 			
-			return((uint)(PackageErrors.QXP_OK));
+			return PackageErrors.QXP_OK;
 		}
 		
 		public void DeleteComponenets()
@@ -207,10 +207,10 @@ namespace PackagerInternal
 			}
 			catch(Exception)
 			{
-				return((uint)(PackageErrors.QXP_ERR_TEMP_FOLDER_CREATION_FAILED));
+				return PackageErrors.QXP_ERR_TEMP_FOLDER_CREATION_FAILED;
 			}
 
-			return((uint)(PackageErrors.QXP_OK));
+			return PackageErrors.QXP_OK;
 
 		}
 		

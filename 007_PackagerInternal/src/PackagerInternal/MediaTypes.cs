@@ -35,9 +35,8 @@ namespace PackagerInternal
 			{
 				// A null assignment is ignored, so the current list is kept rather than cleared.
 				if (value == null) return;
-				Media[] mTypes = (Media[])value;
 				mediaTypeList.Clear();
-				foreach (Media mType in mTypes)
+				foreach (Media mType in value)
 				{
 					mediaTypeList.Add(mType);
 				}

@@ -38,12 +38,12 @@ namespace GarriTor.XTensions.WelcomeScreen.Controllers
             List<ActionItem> list = new List<ActionItem>();
             foreach (RSSItem item in channel.Items)
             {
-                OpenURLActionItem item2 = new OpenURLActionItem(item.Title, GetWebLink(item.Link), Icon.kCircleArrow);
+                OpenURLActionItem action = new OpenURLActionItem(item.Title, GetWebLink(item.Link), Icon.kCircleArrow);
                 if (item.IsMedia)
                 {
-                    item2.Icon = Icon.kCircleArrow;
+                    action.Icon = Icon.kCircleArrow;
                 }
-                list.Add(item2);
+                list.Add(action);
             }
             return list.ToArray();
         }
@@ -67,43 +67,42 @@ namespace GarriTor.XTensions.WelcomeScreen.Controllers
         /// </summary>
         internal static int ConvertXPressLangToRSSLang(int language)
         {
-            LANGUAGE language2 = LANGUAGE.US_ENGLISH;
             switch (language)
             {
-                case 0:
+                case (int)XPressLang.kLangUSEnglish:
                     return (int)LANGUAGE.US_ENGLISH;
 
-                case 1:
+                case (int)XPressLang.kLangFrench:
                     return (int)LANGUAGE.FRENCH;
 
-                case 3:
+                case (int)XPressLang.kLangGerman:
                     return (int)LANGUAGE.GERMAN;
 
-                case 8:
+                case (int)XPressLang.kLangSpanish:
                     return (int)LANGUAGE.SPANISH;
 
-                case 2:
+                case (int)XPressLang.kLangBritishEnglish:
                     return (int)LANGUAGE.INTERNATIONAL_ENGLISH;
 
-                case 4:
-                case 5:
-                case 6:
-                case 7:
-                case 9:
-                case 10:
-                case 12:
-                case 42:
-                case 49:
-                case 56:
+                case (int)XPressLang.kLangItalian:
+                case (int)XPressLang.kLangDutch:
+                case (int)XPressLang.kLangDutchBelgium:
+                case (int)XPressLang.kLangSwedish:
+                case (int)XPressLang.kLangDanish:
+                case (int)XPressLang.kLangPortuguese:
+                case (int)XPressLang.kLangNorwegain:
+                case (int)XPressLang.kLangPOLAND:
+                case (int)XPressLang.kLangRUSSIA:
+                case (int)XPressLang.kLangCzech:
                     return (int)LANGUAGE.INTERNATIONAL_ENGLISH;
 
-                case 14:
+                case (int)XPressLang.kLangJapanese:
                     return (int)LANGUAGE.JAPANESE;
 
-                case 19:
+                case (int)XPressLang.kLangSwissGerman:
                     return (int)LANGUAGE.GERMAN;
             }
-            return (int)language2;
+            return (int)LANGUAGE.US_ENGLISH;
         }
 
         /// <summary>
@@ -112,8 +111,7 @@ namespace GarriTor.XTensions.WelcomeScreen.Controllers
         /// </summary>
         internal static CultureInfo ConvertXpressLangToUILang(int language)
         {
-            UILang language2 = UILang.kLangUSEnglish;
-            switch (((XPressLang)language))
+            switch ((XPressLang)language)
             {
                 case XPressLang.kLangChinese:
                     return new CultureInfo((int)UILang.kLangSimplChinese);
@@ -181,7 +179,7 @@ namespace GarriTor.XTensions.WelcomeScreen.Controllers
                 case XPressLang.kLangDutchBelgium:
                     return new CultureInfo((int)UILang.kLangDutchBelgium);
             }
-            return new CultureInfo((int)language2);
+            return new CultureInfo((int)UILang.kLangUSEnglish);
         }
 
         /// <summary>

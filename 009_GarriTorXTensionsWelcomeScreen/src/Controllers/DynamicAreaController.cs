@@ -23,15 +23,15 @@ namespace GarriTor.XTensions.WelcomeScreen.Controllers
 
         protected override ActionItem[] GetActionItems()
         {
-            RSSChannel[] rSSChannel = RSSManager.Instance.GetRSSChannel(Category.AppFeed, this.mSection, Utils.ConvertXPressLangToRSSLang(base.Language));
+            RSSChannel[] channels = RSSManager.Instance.GetRSSChannel(Category.AppFeed, this.mSection, Utils.ConvertXPressLangToRSSLang(base.Language));
             // With no matching channel the area shows neither label nor items.
-            if (rSSChannel.Length == 0)
+            if (channels.Length == 0)
             {
                 this.mLabel.Content = null;
                 return null;
             }
-            this.mLabel.Content = rSSChannel[0].Title;
-            return Utils.ConvertToActionItem(rSSChannel[0]);
+            this.mLabel.Content = channels[0].Title;
+            return Utils.ConvertToActionItem(channels[0]);
         }
     }
 }

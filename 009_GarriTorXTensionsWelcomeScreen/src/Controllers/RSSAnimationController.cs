@@ -17,14 +17,14 @@ namespace GarriTor.XTensions.WelcomeScreen.Controllers
 
         protected override ActionItem[] GetActionItems()
         {
-            RSSChannel[] rSSChannel = RSSManager.Instance.GetRSSChannel(Category.RSSFeed, this.mSection, Utils.ConvertXPressLangToRSSLang(base.Language));
+            RSSChannel[] channels = RSSManager.Instance.GetRSSChannel(Category.RSSFeed, this.mSection, Utils.ConvertXPressLangToRSSLang(base.Language));
             // With no matching channel the list gets a null DataContext and shows nothing. Only
             // the first matching channel is used.
-            if (rSSChannel.Length == 0)
+            if (channels.Length == 0)
             {
                 return null;
             }
-            return Utils.ConvertToActionItem(rSSChannel[0]);
+            return Utils.ConvertToActionItem(channels[0]);
         }
     }
 }

@@ -36,8 +36,8 @@ namespace GarriTor.XTensions.WelcomeScreen.RSS
             }
             if (sBuildVersion != null)
             {
-                this.mQueue.Add(new FeedLoader(((kPrefixString + sBuildVersion) + kSuffixString)));
-                this.mQueue.Add(new FeedLoader(((kPrefixString + sBuildVersion.Substring(0, 2)) + kSuffixString)));
+                this.mQueue.Add(new FeedLoader(kPrefixString + sBuildVersion + kSuffixString));
+                this.mQueue.Add(new FeedLoader(kPrefixString + sBuildVersion.Substring(0, 2) + kSuffixString));
             }
             this.mQueue.Add(new FeedLoader(kRSSFeedFallback));
             // The offline resource stream is opened here, when the loader is built, not when
@@ -90,13 +90,13 @@ namespace GarriTor.XTensions.WelcomeScreen.RSS
 
         public RSSChannel[] GetRSSChannel(Category category, Section section, int language)
         {
-            // Falls back to language 0 when nothing matches the requested language.
-            RSSChannel[] rSSChannelInternal = this.GetRSSChannelInternal(category, section, language);
-            if (rSSChannelInternal.Length == 0)
+            // Falls back to US English when nothing matches the requested language.
+            RSSChannel[] channels = this.GetRSSChannelInternal(category, section, language);
+            if (channels.Length == 0)
             {
-                rSSChannelInternal = this.GetRSSChannelInternal(category, section, 0);
+                channels = this.GetRSSChannelInternal(category, section, (int)LANGUAGE.US_ENGLISH);
             }
-            return rSSChannelInternal;
+            return channels;
         }
 
         private RSSChannel[] GetRSSChannelInternal(Category category, Section section, int language)
@@ -106,8 +106,8 @@ namespace GarriTor.XTensions.WelcomeScreen.RSS
                 this.InitializeChannels();
             }
             return (from channel in this.Channels
-                    where (channel.Category == category) && ((channel.Section == section) && (channel.Language == language))
-                    select channel).ToArray<RSSChannel>();
+                    where channel.Category == category && channel.Section == section && channel.Language == language
+                    select channel).ToArray();
         }
 
         public bool IsInitialized

@@ -20,8 +20,8 @@ namespace GarriTor.XTensions.WelcomeScreen.Controllers
             string directoryName = Path.GetDirectoryName(Process.GetCurrentProcess().MainModule.FileName);
             // Falls back to a relative "Documents" path when the executable's directory is null or
             // empty. For example, C:\App\x.exe gives C:\App\Documents.
-            directoryName = ((directoryName != null) && (directoryName.Length != 0)) ? (directoryName + Path.DirectorySeparatorChar) : "";
-            itemArray[0] = new OpenURLActionItem(StringResources.OpenDocumentationLabel, directoryName + @"Documents", Icon.kFolder);
+            directoryName = !string.IsNullOrEmpty(directoryName) ? directoryName + Path.DirectorySeparatorChar : "";
+            itemArray[0] = new OpenURLActionItem(StringResources.OpenDocumentationLabel, directoryName + "Documents", Icon.kFolder);
             return itemArray;
         }
     }

@@ -37,12 +37,12 @@ namespace GarriTor.XTensions.WelcomeScreen.RSS
         /// </summary>
         public RSSElement(XElement node) {
             
-            XElement element = node.Element(XName.Get("title"));
+            XElement element = node.Element("title");
             if ( element != null ) {
                 Title = element.Value;
             }
 
-            element = node.Element(XName.Get("link"));
+            element = node.Element("link");
             if ( element != null ) {
                 Link = element.Value;
             }
